@@ -10,10 +10,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        // BepInEx's part: its manager object, kept across scenes, loads the plugin.
-        var manager = new GameObject("BepInEx_Manager");
-        Object.DontDestroyOnLoad(manager);
-        manager.AddComponent<JointSpringMod>();
+        LoadPlugin();
 
         // The game's part: a fighter, as its prefab would be, and a frame that draws the settings window.
         var fighter = BuildFighter();
@@ -61,6 +58,14 @@ public static class Program
         Engine.Frame(ValtetiaPysicsModState.dampingInterval);
         Engine.Frame(ValtetiaPysicsModState.dampingInterval);
         return 0;
+    }
+
+    // BepInEx's part: its manager object, kept across scenes, loads the plugin.
+    public static JointSpringMod LoadPlugin()
+    {
+        var manager = new GameObject("BepInEx_Manager");
+        Object.DontDestroyOnLoad(manager);
+        return manager.AddComponent<JointSpringMod>();
     }
 
     /// <summary>

@@ -6,20 +6,12 @@ using PlayerHelpers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The plugin is loaded once for the run, as BepInEx's loader does, since Harmony's patches are
 // process-wide. Each test starts on a new scene and sets the window's fields it rests on.
 public class ModTests
 {
-    static readonly JointSpringMod plugin = Load();
-
-    static JointSpringMod Load()
-    {
-        var manager = new GameObject("BepInEx_Manager");
-        Object.DontDestroyOnLoad(manager);
-        return manager.AddComponent<JointSpringMod>();
-    }
+    static readonly JointSpringMod plugin = Program.LoadPlugin();
 
     public ModTests()
     {
