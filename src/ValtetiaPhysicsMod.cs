@@ -5,6 +5,7 @@ using MoveClasses;
 using PlayerHelpers;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -32,6 +33,7 @@ public class JointSpringMod : BaseUnityPlugin
     
     private string dampingIntervalStr = "0.1";
     private Rect windowRect = new Rect(100, 100, 300, 480);
+    private Texture2D bgTexture;
 
     void Awake()
     {
@@ -54,6 +56,9 @@ public class JointSpringMod : BaseUnityPlugin
                 Debug.Log($"rigidJointSprPairs.Count:{ValtetiaFixedDamper.rigidJointSprPairs.Count}");
                 foreach (var (rigid, joint, value) in ValtetiaFixedDamper.rigidJointSprPairs)
                 {
+                    // A body or joint destroyed since the last scan equals null, and using it would
+                    // throw and end this loop.
+                    if (rigid == null || joint == null) continue;
                     // MagAtMaxDamp is a floor on the squared spin. Damping is highest at or below
                     // that spin, and the floor must stay above zero or a resting body divides by
                     // zero. With damp_ratio 0.7, floor 5 and spring 100: at sqrMagnitude 20 the
@@ -107,7 +112,9 @@ public class JointSpringMod : BaseUnityPlugin
     {
         // 背景
         GUIStyle bgStyle = new GUIStyle(GUI.skin.box);
-        bgStyle.normal.background = MakeTex(1, 1, new Color(0f, 0f, 0f, 0.6f));
+        // The texture is made once: one made every pass would never be destroyed.
+        if (bgTexture == null) bgTexture = MakeTex(1, 1, new Color(0f, 0f, 0f, 0.6f));
+        bgStyle.normal.background = bgTexture;
         // The box starts 20 pixels down, leaving the title strip clear for dragging.
         GUI.Box(new Rect(0, 20, windowRect.width, windowRect.height - 20), GUIContent.none, bgStyle);
 
@@ -141,21 +148,22 @@ public class JointSpringMod : BaseUnityPlugin
         GUI.Label(new Rect(10, 450, 100, 20), "dampingIntervalStr:");
         dampingIntervalStr = GUI.TextField(new Rect(110, 450, 100, 20), dampingIntervalStr, 10);
         // 入力値をsettingsに反映
-        if (float.TryParse(sprRatioStr, out var val)) ValtetiaPysicsModState.Spr_ratio = val;
-        if (float.TryParse(dampRatioStr, out var val2)) ValtetiaPysicsModState.damp_ratio = val2;
-        if (float.TryParse(maxDegreeStr, out var val3)) ValtetiaPysicsModState.M_degree = val3;
-        if (float.TryParse(massScaleStr, out var val4)) ValtetiaPysicsModState.mass_scale = val4;
-        if (float.TryParse(legRatioStr, out var val5)) ValtetiaPysicsModState.Leg_ratio = val5;
-        if (float.TryParse(spineRatioStr, out var val6)) ValtetiaPysicsModState.Spine_ratio = val6;
-        if (float.TryParse(armRatioStr, out var val7)) ValtetiaPysicsModState.Arm_ratio = val7;
-        if (float.TryParse(handRatioStr, out var val8)) ValtetiaPysicsModState.Hand_ratio = val8;
-        if (float.TryParse(magAtMaxDampStr, out var val9)) ValtetiaPysicsModState.MagAtMaxDamp = val9;
-        if (float.TryParse(legacyDampRatioStr, out var val10)) ValtetiaPysicsModState.LegacyDamp = val10;
-        if (float.TryParse(WeaponMassScaleStr, out var val11)) ValtetiaPysicsModState.WeaponMassScale = val11;
-        if (float.TryParse(NeckLegacyDampStr, out var val12)) ValtetiaPysicsModState.NeckLegacyDamp = val12;
-        if (float.TryParse(LegMassStr, out var val13)) ValtetiaPysicsModState.LegMass = val13;
-        if (float.TryParse(LegLegacyDampStr, out var val14)) ValtetiaPysicsModState.LegLegacyDamp = val14;
-        if (float.TryParse(dampingIntervalStr, out var val15)) ValtetiaPysicsModState.dampingInterval = val15;
+        // The texts are read with a point for the decimal mark, as the defaults are written, whatever the locale.
+        if (float.TryParse(sprRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val)) ValtetiaPysicsModState.Spr_ratio = val;
+        if (float.TryParse(dampRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val2)) ValtetiaPysicsModState.damp_ratio = val2;
+        if (float.TryParse(maxDegreeStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val3)) ValtetiaPysicsModState.M_degree = val3;
+        if (float.TryParse(massScaleStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val4)) ValtetiaPysicsModState.mass_scale = val4;
+        if (float.TryParse(legRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val5)) ValtetiaPysicsModState.Leg_ratio = val5;
+        if (float.TryParse(spineRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val6)) ValtetiaPysicsModState.Spine_ratio = val6;
+        if (float.TryParse(armRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val7)) ValtetiaPysicsModState.Arm_ratio = val7;
+        if (float.TryParse(handRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val8)) ValtetiaPysicsModState.Hand_ratio = val8;
+        if (float.TryParse(magAtMaxDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val9) && val9 > 0) ValtetiaPysicsModState.MagAtMaxDamp = val9;
+        if (float.TryParse(legacyDampRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val10)) ValtetiaPysicsModState.LegacyDamp = val10;
+        if (float.TryParse(WeaponMassScaleStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val11)) ValtetiaPysicsModState.WeaponMassScale = val11;
+        if (float.TryParse(NeckLegacyDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val12)) ValtetiaPysicsModState.NeckLegacyDamp = val12;
+        if (float.TryParse(LegMassStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val13)) ValtetiaPysicsModState.LegMass = val13;
+        if (float.TryParse(LegLegacyDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val14)) ValtetiaPysicsModState.LegLegacyDamp = val14;
+        if (float.TryParse(dampingIntervalStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val15)) ValtetiaPysicsModState.dampingInterval = val15;
         // ウィンドウドラッグによる移動
         GUI.DragWindow(new Rect(0, 0, windowRect.width, 20));
     }
@@ -179,6 +187,8 @@ public class JointSpringMod : BaseUnityPlugin
             // next scan.
             ValtetiaFixedDamper.rigidJointSprPairs = new List<(Rigidbody, ConfigurableJoint, float)>();
         }
+        // The unloaded scene's bodies are gone, so their base masses are dropped.
+        Patch_MassScale.baseMasses.Clear();
         // 古いCoroutineを止める
         if (dampingCoroutineInstance != null)
         {
@@ -357,9 +367,13 @@ public static class JointMaxPatch
 [HarmonyPatch(typeof(StaminaManager), "SetInitialStrengths")]
 public class Patch_MassScale
 {
+    // Each body's mass before the first scaling, emptied on a scene load.
+    internal static readonly Dictionary<Rigidbody, float> baseMasses = new Dictionary<Rigidbody, float>();
+
     /// <summary>
-    /// Masses are multiplied in place, so each call of SetInitialStrengths compounds the scaling. A
-    /// weapon gets both factors: mass 2 with WeaponMassScale 1.8 and mass_scale 1 becomes 3.6.
+    /// Each call of SetInitialStrengths scales every body's mass from its mass before the first call,
+    /// so calls do not compound. A weapon gets both factors: mass 2 with WeaponMassScale 1.8 and
+    /// mass_scale 1 becomes 3.6.
     /// </summary>
     static void Postfix(StaminaManager __instance)
     {
@@ -369,6 +383,8 @@ public class Patch_MassScale
         var allRigidbodies = UnityEngine.Object.FindObjectsOfType<Rigidbody>();
         foreach (var rb in allRigidbodies)
         {
+            if (!baseMasses.TryGetValue(rb, out var baseMass)) baseMasses[rb] = baseMass = rb.mass;
+            rb.mass = baseMass;
             // 武器ならmassをWeaponMassScale倍にする
             var weapon = rb.GetComponent<Weapon>();
             if (weapon != null)
@@ -413,9 +429,13 @@ public class Patch_MassScale
                 footRb.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
                 
                 // KNEEに直接固定（FixedJoint）
-                var fixedJoint = rb.gameObject.AddComponent<FixedJoint>();
+                var fixedJoint = rb.GetComponent<FixedJoint>();
+                if (fixedJoint == null)
+                {
+                    fixedJoint = rb.gameObject.AddComponent<FixedJoint>();
+                }
                 // The foot stays a separately simulated child body, and this joint is what holds
-                // it to the knee. Every call adds another FixedJoint.
+                // it to the knee. A later call reuses the knee's FixedJoint.
                 fixedJoint.connectedBody = footRb;
                 Debug.Log(("FootBallMesh attached to " + rb.name + " with FixedJoint."));
             }

@@ -13,7 +13,23 @@ namespace UnityEngine
 {
     public class Object
     {
+        internal bool destroyed;
         public virtual string name { get; set; }
+
+        // As in Unity, a destroyed object equals null.
+        public static bool operator ==(Object a, Object b) => a is null || a.destroyed ? b is null || b.destroyed : ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public override bool Equals(object other) => base.Equals(other);
+        public override int GetHashCode() => base.GetHashCode();
+
+        // Takes a GameObject, which leaves the scene with its components.
+        public static void Destroy(Object obj)
+        {
+            var gameObject = (GameObject)obj;
+            GameObject.live.Remove(gameObject);
+            foreach (var component in gameObject.components) component.destroyed = true;
+            gameObject.destroyed = true;
+        }
 
         public static T[] FindObjectsOfType<T>() => GameObject.live.SelectMany(g => g.components.OfType<T>()).ToArray();
 
@@ -52,7 +68,10 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        GameObject owner;
+
+        // As in Unity, a destroyed component throws when used.
+        public GameObject gameObject { get => destroyed ? throw new MissingReferenceException($"The {GetType().Name} has been destroyed") : owner; internal set => owner = value; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
@@ -237,6 +256,11 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class GUISkin
     {
         public GUIStyle box = new GUIStyle();
@@ -273,8 +297,11 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
+        // How many textures were made, each of them a native texture that stays until destroyed.
+        public static int made { get; private set; }
+
         readonly Color[] pixels;
-        public Texture2D(int width, int height) { pixels = new Color[width * height]; }
+        public Texture2D(int width, int height) { pixels = new Color[width * height]; made++; }
         public void SetPixels(Color[] colors) => colors.CopyTo(pixels, 0);
         public void Apply() { }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using MoveClasses;
@@ -6,6 +7,7 @@ using PlayerHelpers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The plugin is loaded once for the run, as BepInEx's loader does, since Harmony's patches are
 // process-wide. Each test starts on a new scene and sets the window's fields it rests on.
@@ -93,6 +95,13 @@ public class ModTests
         Assert.Equal(168f, Joint("KNEE_LEFT").angularXDrive.positionDamper, 3);
         Assert.Equal(168f, Joint("KNEE_LEFT").angularYZDrive.positionDamper, 3);
         Assert.Equal(51.2f, Joint("ARM_LEFT").angularYZDrive.positionDamper, 3);
+
+        // A body destroyed since the scan is passed over, and the rest are still damped.
+        var arm = Joint("ARM_LEFT");
+        Object.Destroy(Program.Body("KNEE_LEFT").gameObject);
+        Program.Body("ARM_LEFT").angularVelocity = new Vector3(0f, 6f, 8f);
+        Engine.Frame(ValtetiaPysicsModState.dampingInterval);
+        Assert.Equal(42.8f, arm.angularXDrive.positionDamper, 3);
     }
 
     [Fact]
@@ -122,7 +131,7 @@ public class ModTests
         Set("Mass_scale", "1");
         Set("WeaponMassScaleStr", "1.8");
         Set("LegMassStr", "10");
-        Fight();
+        Fight().SetInitialStrengths();
 
         Assert.Equal(3.6f, Program.Body("Sword").mass, 3);
         var knee = Program.Body("KNEE_LEFT");
@@ -130,7 +139,7 @@ public class ModTests
         Assert.Equal(10f, foot.mass);
         Assert.Equal(RigidbodyInterpolation.Interpolate, foot.interpolation);
         Assert.Equal(CollisionDetectionMode.ContinuousDynamic, foot.collisionDetectionMode);
-        Assert.Same(foot, knee.GetComponent<FixedJoint>().connectedBody);
+        Assert.Same(foot, Assert.Single(knee.GetComponents<FixedJoint>()).connectedBody);
     }
 
     [Fact]
@@ -152,7 +161,11 @@ public class ModTests
     {
         Assert.StartsWith("Ratio Input at ", GUI.window);
         Assert.Contains("Mass_scale ", GUI.window);
-        Set("damp_ratio", "0.5");
+        var made = Texture2D.made;
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Set("damp_ratio", "0.5"); } finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(made, Texture2D.made);
         Assert.Contains("damp_ratio: 0.5", GUI.window);
         Assert.Equal(0.5f, ValtetiaPysicsModState.damp_ratio);
     }
