@@ -212,7 +212,7 @@ public static class ValtetiaFixedDamper
     /// itself or an ancestor whose connectedBody is that body. Bodies without such a joint are left
     /// out.
     /// </summary>
-    public static void FindAllConnectedRigits()
+    public static void FindAllConnectedRigidbodies()
         {
             var rigidbodies = UnityEngine.Object.FindObjectsOfType<Rigidbody>();
             JointSpringMod.LoggerInstance.LogInfo($"rigidbody count: {rigidbodies.Length}");
@@ -348,7 +348,7 @@ public static class JointDamperPatch
     /// </summary>
     static void Postfix(JointType jointType, bool legacy, ref float __result)
     {
-        ValtetiaFixedDamper.FindAllConnectedRigits();
+        ValtetiaFixedDamper.FindAllConnectedRigidbodies();
     }
 }
 
