@@ -149,21 +149,21 @@ public class JointSpringMod : BaseUnityPlugin
         dampingIntervalStr = GUI.TextField(new Rect(110, 450, 100, 20), dampingIntervalStr, 10);
         // 入力値をsettingsに反映
         // The texts are read with a point for the decimal mark, as the defaults are written, whatever the locale.
-        if (float.TryParse(sprRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val)) ValtetiaPysicsModState.Spr_ratio = val;
-        if (float.TryParse(dampRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val2)) ValtetiaPysicsModState.damp_ratio = val2;
-        if (float.TryParse(maxDegreeStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val3)) ValtetiaPysicsModState.M_degree = val3;
-        if (float.TryParse(massScaleStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val4)) ValtetiaPysicsModState.mass_scale = val4;
-        if (float.TryParse(legRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val5)) ValtetiaPysicsModState.Leg_ratio = val5;
-        if (float.TryParse(spineRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val6)) ValtetiaPysicsModState.Spine_ratio = val6;
-        if (float.TryParse(armRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val7)) ValtetiaPysicsModState.Arm_ratio = val7;
-        if (float.TryParse(handRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val8)) ValtetiaPysicsModState.Hand_ratio = val8;
-        if (float.TryParse(magAtMaxDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val9) && val9 > 0) ValtetiaPysicsModState.MagAtMaxDamp = val9;
-        if (float.TryParse(legacyDampRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val10)) ValtetiaPysicsModState.LegacyDamp = val10;
-        if (float.TryParse(WeaponMassScaleStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val11)) ValtetiaPysicsModState.WeaponMassScale = val11;
-        if (float.TryParse(NeckLegacyDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val12)) ValtetiaPysicsModState.NeckLegacyDamp = val12;
-        if (float.TryParse(LegMassStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val13)) ValtetiaPysicsModState.LegMass = val13;
-        if (float.TryParse(LegLegacyDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val14)) ValtetiaPysicsModState.LegLegacyDamp = val14;
-        if (float.TryParse(dampingIntervalStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var val15)) ValtetiaPysicsModState.dampingInterval = val15;
+        if (float.TryParse(sprRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var sprRatio)) ValtetiaPysicsModState.Spr_ratio = sprRatio;
+        if (float.TryParse(dampRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var dampRatio)) ValtetiaPysicsModState.damp_ratio = dampRatio;
+        if (float.TryParse(maxDegreeStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var maxDegree)) ValtetiaPysicsModState.M_degree = maxDegree;
+        if (float.TryParse(massScaleStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var massScale)) ValtetiaPysicsModState.mass_scale = massScale;
+        if (float.TryParse(legRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var legRatio)) ValtetiaPysicsModState.Leg_ratio = legRatio;
+        if (float.TryParse(spineRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var spineRatio)) ValtetiaPysicsModState.Spine_ratio = spineRatio;
+        if (float.TryParse(armRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var armRatio)) ValtetiaPysicsModState.Arm_ratio = armRatio;
+        if (float.TryParse(handRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var handRatio)) ValtetiaPysicsModState.Hand_ratio = handRatio;
+        if (float.TryParse(magAtMaxDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var magAtMaxDamp) && magAtMaxDamp > 0) ValtetiaPysicsModState.MagAtMaxDamp = magAtMaxDamp;
+        if (float.TryParse(legacyDampRatioStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var legacyDampRatio)) ValtetiaPysicsModState.LegacyDamp = legacyDampRatio;
+        if (float.TryParse(WeaponMassScaleStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var weaponMassScale)) ValtetiaPysicsModState.WeaponMassScale = weaponMassScale;
+        if (float.TryParse(NeckLegacyDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var neckLegacyDamp)) ValtetiaPysicsModState.NeckLegacyDamp = neckLegacyDamp;
+        if (float.TryParse(LegMassStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var legMass)) ValtetiaPysicsModState.LegMass = legMass;
+        if (float.TryParse(LegLegacyDampStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var legLegacyDamp)) ValtetiaPysicsModState.LegLegacyDamp = legLegacyDamp;
+        if (float.TryParse(dampingIntervalStr, NumberStyles.Float, CultureInfo.InvariantCulture, out var dampingInterval)) ValtetiaPysicsModState.dampingInterval = dampingInterval;
         // ウィンドウドラッグによる移動
         GUI.DragWindow(new Rect(0, 0, windowRect.width, 20));
     }
