@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 [BepInPlugin("jp.valtetia.brivaBex", "brivaBex", "1.0.0")]
@@ -71,8 +70,8 @@ public class JointSpringMod : BaseUnityPlugin
                     // value is the positionSpring captured at scan time, so each joint's damper
                     // scales with its own spring. Because sqrMagnitude is squared, doubling the
                     // spin quarters the damper.
-                    xDrive.positionDamper = ((ValtetiaPysicsModState.damp_ratio) * 1 / mag) * value;
-                    yzDrive.positionDamper = ((ValtetiaPysicsModState.damp_ratio) * 1 / mag) * value;
+                    xDrive.positionDamper = ValtetiaPysicsModState.damp_ratio / mag * value;
+                    yzDrive.positionDamper = ValtetiaPysicsModState.damp_ratio / mag * value;
 
                     // Only these four leg joints get LegLegacyDamp. LegacyDamp below is added to
                     // every joint.
@@ -405,7 +404,7 @@ public class Patch_MassScale
                 // weight.
                 if (footMeshTransform == null)
                 {
-                    Debug.LogWarning(("FootBallMesh not found as child of " + rb.name));
+                    Debug.LogWarning("FootBallMesh not found as child of " + rb.name);
                     continue;
                 }
 
@@ -437,7 +436,7 @@ public class Patch_MassScale
                 // The foot stays a separately simulated child body, and this joint is what holds
                 // it to the knee. A later call reuses the knee's FixedJoint.
                 fixedJoint.connectedBody = footRb;
-                Debug.Log(("FootBallMesh attached to " + rb.name + " with FixedJoint."));
+                Debug.Log("FootBallMesh attached to " + rb.name + " with FixedJoint.");
             }
         }
     }
