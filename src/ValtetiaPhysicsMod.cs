@@ -212,33 +212,33 @@ public static class ValtetiaFixedDamper
     /// out.
     /// </summary>
     public static void FindAllConnectedRigidbodies()
+    {
+        var rigidbodies = UnityEngine.Object.FindObjectsOfType<Rigidbody>();
+        JointSpringMod.LoggerInstance.LogInfo($"rigidbody count: {rigidbodies.Length}");
+        rigidJointSprPairs = new List<(Rigidbody, ConfigurableJoint, float)>();
+
+        foreach (var rigidbody in rigidbodies)
         {
-            var rigidbodies = UnityEngine.Object.FindObjectsOfType<Rigidbody>();
-            JointSpringMod.LoggerInstance.LogInfo($"rigidbody count: {rigidbodies.Length}");
-            rigidJointSprPairs = new List<(Rigidbody, ConfigurableJoint, float)>();
+            JointSpringMod.LoggerInstance.LogInfo($"Checking rigidbody: {rigidbody}");
+            var joint = FindJointInParents(rigidbody.transform, rigidbody);
+            JointSpringMod.LoggerInstance.LogInfo($"Found joint: {joint}");
+            if (joint != null)
+            {
+                // The spring is read here, and the damping loop writes only the damper, so
+                // rescanning keeps the same base value.
+                rigidJointSprPairs.Add((rigidbody, joint, joint.angularXDrive.positionSpring));
+                JointSpringMod.LoggerInstance.LogInfo($"Added: {rigidbody.gameObject.name} {joint.angularXDrive.positionSpring}");
+            }
+        }
 
-            foreach (var rigidbody in rigidbodies)
-            {
-                JointSpringMod.LoggerInstance.LogInfo($"Checking rigidbody: {rigidbody}");
-                var joint = FindJointInParents(rigidbody.transform, rigidbody);
-                JointSpringMod.LoggerInstance.LogInfo($"Found joint: {joint}");
-                if (joint != null)
-                {
-                    // The spring is read here, and the damping loop writes only the damper, so
-                    // rescanning keeps the same base value.
-                    rigidJointSprPairs.Add((rigidbody, joint, joint.angularXDrive.positionSpring));
-                    JointSpringMod.LoggerInstance.LogInfo($"Added: {rigidbody.gameObject.name} {joint.angularXDrive.positionSpring}");
-                }
-            }
-
-            if (rigidJointSprPairs.Count > 0)
-            {
-                JointSpringMod.LoggerInstance.LogInfo($": ConfigurableJointを持つRigidbodyが {rigidJointSprPairs.Count} 個見つかりました。");
-            }
-            else
-            {
-                JointSpringMod.LoggerInstance.LogWarning($": ConfigurableJointを持つRigidbodyが見つかりませんでした。");
-            }
+        if (rigidJointSprPairs.Count > 0)
+        {
+            JointSpringMod.LoggerInstance.LogInfo($": ConfigurableJointを持つRigidbodyが {rigidJointSprPairs.Count} 個見つかりました。");
+        }
+        else
+        {
+            JointSpringMod.LoggerInstance.LogWarning($": ConfigurableJointを持つRigidbodyが見つかりませんでした。");
+        }
     }
 
     /// <summary>
